@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class SingleSceneBehaviour<T> : MonoBehaviour where T : Component {
+	private static T s_Instance;
+	public static  T instance { get { return s_Instance; } }
+
+	protected virtual void init() { }
+	protected virtual void clear() { }
+	
+	protected void Awake() {
+		var instance = this as T;
+		// A later instance overwrites the earlier one; no duplicate is destroyed.
+		s_Instance = instance;
+		init();
+	}
+
+	protected void OnDestroy() {
+		clear();
+		s_Instance = null;
+	}
+}
