@@ -7,12 +7,11 @@ using System;
 public static class ArrayHelper  {
 
 	/// <summary>
-	/// Returns the elements of array1 that are not in array2. When array1 is empty, array2 itself
-	/// is returned rather than an empty array.
+	/// Returns the elements of array1 that are not in array2.
 	/// </summary>
 	public static T[] Difference<T>(T[] array1, T[] array2) where T : IComparable {
 		if(array1.Length == 0){
-			return array2;
+			return new T[0];
 		}
 		T[] result = new T[0];
 		for(int i = 0; i < array1.Length; ++i){

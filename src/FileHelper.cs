@@ -151,12 +151,14 @@ public class FileWriter
         }
 
         FileStream stream = File.Create(filePath);
+        byte[] bom = new System.Text.UTF8Encoding(true).GetPreamble();
+        stream.Write(bom, 0, bom.Length);
         return new FileWriter(stream);
     }
 
     public void Write(string text)
     {
-        //UFT-8 with BOM
+        //UFT-8, after the BOM that Create wrote
         Byte[] info = new System.Text.UTF8Encoding(true).GetBytes(text);
         m_Stream.Write(info, 0, info.Length);
     }

@@ -42,10 +42,12 @@ public class TestStringUtils : MonoBehaviour
     private void testFormatNumber(int value, int groupBy, char separator, string excpectedResult)
     {
         string result = StringUtils.FormatNumber(value, groupBy, separator);
+        DebugUtils.AssertEquals(excpectedResult, result);
     }
 
     private void testExtractStringNumbers(string aInput, string aExcpectedResult)
     {
         string result = StringUtils.ExtractNumbersChars(aInput);
+        DebugUtils.AssertEquals(aExcpectedResult, result);
     }
 }

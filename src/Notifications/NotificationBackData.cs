@@ -1,0 +1,9 @@
+namespace Notifications
+{
+	/// <summary>
+	/// Data coming back from a notification, raised by INotificationPlatform.OnReceiveNotificationBack.
+	/// </summary>
+	public class NotificationBackData
+	{
+	}
+}

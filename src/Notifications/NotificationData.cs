@@ -1,0 +1,9 @@
+namespace Notifications
+{
+	/// <summary>
+	/// One notification for INotificationPlatform.PushNotifications to push.
+	/// </summary>
+	public class NotificationData
+	{
+	}
+}
