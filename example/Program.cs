@@ -24,6 +24,27 @@ public static class Program
         for (int i = 0; i < 30; ++i)
             Engine.Frame(0.02f);
 
+        // The config prefab, as Unity's Resources folder holds it, and a label localized from CSV.
+        GameObject config = new GameObject("LocalizationConfig");
+        Engine.AddResource("LocalizationConfig", config);
+        config.AddComponent<LocaleConfigContainer>().configAsset = Resources.Load<TextAsset>("LocalizationConfig");
+        LocalizationManager.SLocFile english = new LocalizationManager.SLocFile();
+        english.name = "default";
+        english.file = new TextAsset("title,Doors\ndoors,\"\"\"{0}\"\"=[[one]]\"\"one door\"\"[[other]]\"\"{0} doors\"\"\"\n");
+        LocalizationManager.SLocFile russian = english;
+        russian.file = new TextAsset("title,Двери\ndoors,\"\"\"{0}\"\"=[[one]]\"\"{0} дверь\"\"[[few]]\"\"{0} двери\"\"[[many]]\"\"{0} дверей\"\"\"\n");
+        LocalizationManager manager = LocalizationManager.instance;
+        manager.SetFile(SystemLanguage.English, english);
+        manager.SetFile(SystemLanguage.Russian, russian);
+        manager.SwitchToLocale(SystemLanguage.English, false, true, false);
+        UILabel label = new GameObject("Title").AddComponent<UILabel>();
+        label.text = "title";
+        new GameObject("Labels").AddComponent<LocalizationObject>().Labels = new UILabel[] { label };
+        Engine.Frame(0.02f);
+        Debug.Log("[Example] " + label.text + ": " + manager.HandlePlural(string.Format(manager.GetStr("", "doors"), 1)));
+        manager.SwitchToLocale(SystemLanguage.Russian, false, false, false);
+        Debug.Log("[Example] " + label.text + ": " + manager.HandlePlural(string.Format(manager.GetStr("", "doors"), 22)));
+
         Engine.LoadLevel(1);
         Engine.Pause(true);
         Engine.Quit();

@@ -16,12 +16,13 @@ public class LocaleConfigContainer : MonoBehaviour
     {
         List<LocaleObject> result = new List<LocaleObject>();
 
-        SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(configAsset.text);
+        UnityVKPluginNS.SimpleJSON.JSONNode node = UnityVKPluginNS.SimpleJSON.JSON.Parse(configAsset.text);
 
-        // The logged error does not stop execution. node.Count after it throws if node is null.
+        // A broken config is logged and gives no locales.
         if (node == null)
         {
             DebugUtils.LogException("Cannot load data. Wrong or broken localization config format.");
+            return result;
         }
 
         for (int i = 0; i < node.Count; i++)

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SimpleJSON;
+using UnityVKPluginNS.SimpleJSON;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

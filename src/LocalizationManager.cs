@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using SimpleJSON;
+using UnityVKPluginNS.SimpleJSON;
 
 using Gallator.Utils.Localization;
 
