@@ -1,6 +1,17 @@
 // The host's part: what Unity itself does for the scripts. It builds a small scene, runs frames
 // on the stand-in engine in stubs/, loads a level, pauses and quits.
+using System.Collections.Generic;
+using ADS;
 using UnityEngine;
+
+// The game supplies its ad networks.
+public class GameAds : AdsManager
+{
+    protected override List<IAdsImplementation> CreateAdsImplementaionts()
+    {
+        return new List<IAdsImplementation> { new ChartBoostAdsImplementation(0) };
+    }
+}
 
 public static class Program
 {
@@ -44,6 +55,12 @@ public static class Program
         Debug.Log("[Example] " + label.text + ": " + manager.HandlePlural(string.Format(manager.GetStr("", "doors"), 1)));
         manager.SwitchToLocale(SystemLanguage.Russian, false, false, false);
         Debug.Log("[Example] " + label.text + ": " + manager.HandlePlural(string.Format(manager.GetStr("", "doors"), 22)));
+
+        GameAds ads = new GameAds();
+        ads.OnAdsShowFinish += delegate(bool shown) { Debug.Log("[Example] ad finished, shown: " + shown); };
+        Engine.Frame(0.02f);
+        ads.ShowAds(ads.GetAvaibleAdsId("menu"), "menu");
+        Engine.Frame(0.02f);
 
         Engine.LoadLevel(1);
         Engine.Pause(true);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): the player loop and the static services (Time,
-// Screen, Application, Debug, PlayerPrefs, Resources). Engine is what only the host does here:
-// run frames, load levels, pause and quit, and register the assets Unity's Resources folders hold.
+// Screen, AudioListener, Application, Debug, PlayerPrefs, Resources). Engine is what only the host
+// does here: run frames, load levels, pause and quit, and register what Resources folders hold.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -231,6 +231,11 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float realtimeSinceStartup { get { return (float)sClock.Elapsed.TotalSeconds; } }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static bool pause { get; set; }
     }
 
     public static class Screen
