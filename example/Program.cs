@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using ADS;
 using UnityEngine;
+using UnityVKPluginNS;
 
 // The game supplies its ad networks.
 public class GameAds : AdsManager
@@ -61,6 +62,18 @@ public static class Program
         Engine.Frame(0.02f);
         ads.ShowAds(ads.GetAvaibleAdsId("menu"), "menu");
         Engine.Frame(0.02f);
+
+        // VK: the plugin's Android side and VK's servers are stand-ins in stubs/.
+        VKSdk vk = VKSdk.instance;
+        vk.OnAuthComplete += delegate(bool success, VKAccessToken token) { Debug.Log("[Example] VK login: " + success + ", user " + token.userId); };
+        VKWallPhotoSaver.OnComplete += delegate(VKWallPhotoSaver saver) { Debug.Log("[Example] wall photo: " + saver.attachmentStr); };
+        vk.Init("5000000", new string[] { VKPermissions.VK_PER_WALL, VKPermissions.VK_PER_PHOTOS });
+        Engine.Frame(0.02f);
+        vk.Authorize(new string[] { VKPermissions.VK_PER_WALL, VKPermissions.VK_PER_PHOTOS });
+        Engine.Frame(0.02f);
+        new VKWallPhotoSaver(new byte[] { 0x89, 0x50, 0x4E, 0x47 }).StartLoading();
+        for (int i = 0; i < 5; ++i)
+            Engine.Frame(0.02f);
 
         Engine.LoadLevel(1);
         Engine.Pause(true);

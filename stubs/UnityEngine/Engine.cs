@@ -15,15 +15,19 @@ namespace UnityEngine
         private static readonly List<GameObject> sScene = new List<GameObject>();
         private static readonly List<KeyValuePair<string, Object>> sResources = new List<KeyValuePair<string, Object>>();
         private static readonly Dictionary<string, MethodInfo> sMethods = new Dictionary<string, MethodInfo>();
+        private static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
+        private static readonly Queue<Action> sPosted = new Queue<Action>();
 
         /// <summary>
-        /// Runs one frame: Start once before a behaviour's first Update, then FixedUpdate, Update and
-        /// LateUpdate of the enabled behaviours on active objects.
+        /// Runs one frame: what native code posted, Start once before a behaviour's first Update,
+        /// then FixedUpdate, Update, the coroutines and LateUpdate of the enabled behaviours on
+        /// active objects.
         /// </summary>
         public static void Frame(float deltaTime)
         {
-            Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
+            Time.advance(deltaTime);
+            for (int count = sPosted.Count; count > 0; --count)
+                sPosted.Dequeue()();
             List<MonoBehaviour> behaviours = liveBehaviours();
             foreach (MonoBehaviour behaviour in behaviours)
             {
@@ -40,6 +44,50 @@ namespace UnityEngine
                     if (behaviour.started && isRunning(behaviour))
                         send(behaviour, message, null);
                 }
+                if (message == "Update")
+                    stepCoroutines();
+            }
+        }
+
+        /// <summary>
+        /// Queues an action for the start of the next frame, as messages from native code arrive.
+        /// </summary>
+        internal static void post(Action action) { sPosted.Enqueue(action); }
+
+        internal static Coroutine startCoroutine(MonoBehaviour owner, System.Collections.IEnumerator routine)
+        {
+            Coroutine coroutine = new Coroutine();
+            coroutine.owner = owner;
+            coroutine.routine = routine;
+            if (step(coroutine))
+                sCoroutines.Add(coroutine);
+            return coroutine;
+        }
+
+        /// <summary>
+        /// A coroutine goes on a frame after a yield, once the WWW it yielded is done; it ends with
+        /// its behaviour's object.
+        /// </summary>
+        private static void stepCoroutines()
+        {
+            foreach (Coroutine coroutine in sCoroutines.ToArray())
+            {
+                WWW www = coroutine.routine.Current as WWW;
+                if (coroutine.owner.destroyed || !coroutine.owner.gameObject.activeInHierarchy || (www == null || www.isDone) && !step(coroutine))
+                    sCoroutines.Remove(coroutine);
+            }
+        }
+
+        private static bool step(Coroutine coroutine)
+        {
+            try
+            {
+                return coroutine.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                return false;
             }
         }
 
@@ -228,8 +276,17 @@ namespace UnityEngine
     {
         private static readonly Stopwatch sClock = Stopwatch.StartNew();
 
-        public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; }
+        // Kept in double, so that frames late in a long run still add up.
+        private static double sTime;
+
+        public static float time { get { return (float)sTime; } }
+        public static float deltaTime { get; private set; }
+
+        internal static void advance(float delta)
+        {
+            deltaTime = delta;
+            sTime += delta;
+        }
         public static float realtimeSinceStartup { get { return (float)sClock.Elapsed.TotalSeconds; } }
     }
 

@@ -295,6 +295,14 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
+
+        /// <summary>
+        /// Runs the routine to its first yield now; Engine.Frame steps it on after Update.
+        /// </summary>
+        public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
+        {
+            return Engine.startCoroutine(this, routine);
+        }
     }
 
     public class Collider : Component
