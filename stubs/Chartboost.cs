@@ -8,13 +8,7 @@ namespace ChartboostSDK
 {
     public class CBLocation
     {
-        public static readonly CBLocation Default = new CBLocation("Default");
-
-        private readonly string m_Name;
-
-        private CBLocation(string name) { m_Name = name; }
-
-        public override string ToString() { return m_Name; }
+        public static readonly CBLocation Default = new CBLocation();
     }
 
     public enum CBImpressionError

@@ -61,9 +61,9 @@ namespace UnityVKPluginNS.SimpleJSON
 
     public class JSONNode
     {
-        public virtual JSONNode this[int index] { get { return null; } set { } }
-        public virtual JSONNode this[string key] { get { return new JSONLazyCreator(); } set { } }
-        public virtual string Value { get { return string.Empty; } set { } }
+        public virtual JSONNode this[int index] { get { return null; } }
+        public virtual JSONNode this[string key] { get { return new JSONLazyCreator(); } }
+        public virtual string Value { get { return string.Empty; } }
         public virtual int Count { get { return 0; } }
 
         public int AsInt
@@ -139,7 +139,7 @@ namespace UnityVKPluginNS.SimpleJSON
 
     public class JSONData : JSONNode
     {
-        private string m_Value;
+        private readonly string m_Value;
         private readonly bool m_Quoted;
 
         public JSONData(string value) : this(value, true) { }
@@ -150,7 +150,7 @@ namespace UnityVKPluginNS.SimpleJSON
             m_Quoted = quoted;
         }
 
-        public override string Value { get { return m_Value; } set { m_Value = value; } }
+        public override string Value { get { return m_Value; } }
 
         internal override void write(StringBuilder sb, string indent)
         {
@@ -165,7 +165,6 @@ namespace UnityVKPluginNS.SimpleJSON
         public override JSONNode this[int index]
         {
             get { return index >= 0 && index < m_List.Count ? m_List[index] : null; }
-            set { m_List[index] = value; }
         }
 
         public override int Count { get { return m_List.Count; } }
@@ -189,12 +188,6 @@ namespace UnityVKPluginNS.SimpleJSON
                 int index = indexOf(key);
                 return index >= 0 ? m_Items[index].Value : new JSONLazyCreator();
             }
-            set { Add(key, value); }
-        }
-
-        public override JSONNode this[int index]
-        {
-            get { return index >= 0 && index < m_Items.Count ? m_Items[index].Value : null; }
         }
 
         public override int Count { get { return m_Items.Count; } }

@@ -102,12 +102,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, true) { }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type type in components)
-                AddComponent(type);
-        }
-
         internal GameObject(string name, bool inScene)
         {
             this.name = name;
@@ -269,8 +263,6 @@ namespace UnityEngine
         internal override void setName(string value) { m_GameObject.name = value; }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
         internal override void destroy()
         {

@@ -55,7 +55,6 @@ namespace UnityEngine
         public string url { get { return m_Url; } }
         public bool isDone { get { return true; } }
         public string error { get { return m_Error; } }
-        public byte[] bytes { get { return m_Bytes; } }
         public string text { get { return m_Bytes == null ? string.Empty : Encoding.UTF8.GetString(m_Bytes); } }
         public Texture2D texture { get { return m_Bytes == null ? null : new Texture2D(); } }
     }
