@@ -1,82 +1,84 @@
-// The host's part: what Unity itself does for the scripts. It builds a small scene, runs frames
-// on the stand-in engine in stubs/, loads a level, pauses and quits.
-using System.Collections.Generic;
-using ADS;
+// The host's part: what Unity itself does for the scripts. It registers the config prefab, builds
+// one scene of the project's own components, runs its frames on the stand-in engine in stubs/ and
+// clicks through the VK test screen by the buttons' captions, as a tester would.
 using UnityEngine;
-using UnityVKPluginNS;
-
-// The game supplies its ad networks.
-public class GameAds : AdsManager
-{
-    protected override List<IAdsImplementation> CreateAdsImplementaionts()
-    {
-        return new List<IAdsImplementation> { new ChartBoostAdsImplementation(0) };
-    }
-}
+using UnityVKPluginNS.Test;
 
 public static class Program
 {
+    private static void frames(int count)
+    {
+        for (int i = 0; i < count; ++i)
+            Engine.Frame(0.02f);
+    }
+
+    private static LocalizationManager.SLocFile csv(string text)
+    {
+        LocalizationManager.SLocFile file = new LocalizationManager.SLocFile();
+        file.name = "default";
+        file.file = new TextAsset(text);
+        return file;
+    }
+
+    private static void printScreen()
+    {
+        string[] controls = Engine.controls;
+        Debug.Log("[Example] VK test screen log:\n" + controls[controls.Length - 1]);
+    }
+
     public static void Main()
     {
-        GameObject tests = new GameObject("Tests");
-        tests.AddComponent<TestStringUtils>();
-        tests.AddComponent<TestEventDispatcher>();
-        FPSCounter fps = new FPSCounter();
-        for (int i = 0; i <= 100; ++i)
-        {
-            Engine.Frame(0.02f);
-            fps.Update(Time.deltaTime);
-        }
-        Debug.Log("[Example] fps: " + fps.fps);
-
-        // TestEventDispatcher's calls queue themselves again forever; drop them.
-        SingletonBehaviour<EventDispatcher>.instance.ClearWeekCalls();
-        SingletonBehaviour<EventDispatcher>.instance.OnLevelLoadedIndex += delegate(int index) { Debug.Log("[Example] level loaded: " + index); };
-        Timer.instance.AddDelayCall(delegate { Debug.Log("[Example] delay call at " + Time.time + " s"); }, 0.5f);
-        for (int i = 0; i < 30; ++i)
-            Engine.Frame(0.02f);
-
-        // The config prefab, as Unity's Resources folder holds it, and a label localized from CSV.
+        // The config prefab, as Unity's Resources folder holds it.
         GameObject config = new GameObject("LocalizationConfig");
         Engine.AddResource("LocalizationConfig", config);
         config.AddComponent<LocaleConfigContainer>().configAsset = Resources.Load<TextAsset>("LocalizationConfig");
-        LocalizationManager.SLocFile english = new LocalizationManager.SLocFile();
-        english.name = "default";
-        english.file = new TextAsset("title,Doors\ndoors,\"\"\"{0}\"\"=[[one]]\"\"one door\"\"[[other]]\"\"{0} doors\"\"\"\n");
-        LocalizationManager.SLocFile russian = english;
-        russian.file = new TextAsset("title,Двери\ndoors,\"\"\"{0}\"\"=[[one]]\"\"{0} дверь\"\"[[few]]\"\"{0} двери\"\"[[many]]\"\"{0} дверей\"\"\"\n");
         LocalizationManager manager = LocalizationManager.instance;
-        manager.SetFile(SystemLanguage.English, english);
-        manager.SetFile(SystemLanguage.Russian, russian);
+        manager.SetFile(SystemLanguage.English, csv("title,Doors\nplay,Play\n"));
+        manager.SetFile(SystemLanguage.Russian, csv("title,Двери\nplay,Играть\n"));
         manager.SwitchToLocale(SystemLanguage.English, false, true, false);
-        UILabel label = new GameObject("Title").AddComponent<UILabel>();
-        label.text = "title";
-        new GameObject("Labels").AddComponent<LocalizationObject>().Labels = new UILabel[] { label };
-        Engine.Frame(0.02f);
-        Debug.Log("[Example] " + label.text + ": " + manager.HandlePlural(string.Format(manager.GetStr("", "doors"), 1)));
+
+        // The scene: objects are built inactive, so their fields are set before Awake, as when Unity
+        // loads a scene.
+        GameObject tests = new GameObject("Tests");
+        tests.AddComponent<TestStringUtils>();
+        tests.AddComponent<TestEventDispatcher>();
+
+        GameObject localization = new GameObject("Localization");
+        localization.tag = "LocalizationScene";
+        localization.SetActive(false);
+        UILabel title = new GameObject("Title").AddComponent<UILabel>();
+        title.text = "title";
+        UILabel play = new GameObject("Play").AddComponent<UILabel>();
+        play.text = "play";
+        localization.AddComponent<LocalizationScene>().Labels = new UILabel[] { title, play };
+        localization.SetActive(true);
+
+        GameObject screen = new GameObject("VKTest");
+        screen.SetActive(false);
+        VKTest vkTest = screen.AddComponent<VKTest>();
+        vkTest.AppID = "5000000";
+        vkTest.groupID = "1";
+        vkTest.screenshotCamera = new GameObject("Camera").AddComponent<Camera>();
+        screen.SetActive(true);
+
+        frames(2);
+        Debug.Log("[Example] labels: " + title.text + ", " + play.text);
         manager.SwitchToLocale(SystemLanguage.Russian, false, false, false);
-        Debug.Log("[Example] " + label.text + ": " + manager.HandlePlural(string.Format(manager.GetStr("", "doors"), 22)));
+        Debug.Log("[Example] labels: " + title.text + ", " + play.text);
 
-        GameAds ads = new GameAds();
-        ads.OnAdsShowFinish += delegate(bool shown) { Debug.Log("[Example] ad finished, shown: " + shown); };
-        Engine.Frame(0.02f);
-        ads.ShowAds(ads.GetAvaibleAdsId("menu"), "menu");
-        Engine.Frame(0.02f);
-
-        // VK: the plugin's Android side and VK's servers are stand-ins in stubs/.
-        VKSdk vk = VKSdk.instance;
-        vk.OnAuthComplete += delegate(bool success, VKAccessToken token) { Debug.Log("[Example] VK login: " + success + ", user " + token.userId); };
-        VKWallPhotoSaver.OnComplete += delegate(VKWallPhotoSaver saver) { Debug.Log("[Example] wall photo: " + saver.attachmentStr); };
-        vk.Init("5000000", new string[] { VKPermissions.VK_PER_WALL, VKPermissions.VK_PER_PHOTOS });
-        Engine.Frame(0.02f);
-        vk.Authorize(new string[] { VKPermissions.VK_PER_WALL, VKPermissions.VK_PER_PHOTOS });
-        Engine.Frame(0.02f);
-        new VKWallPhotoSaver(new byte[] { 0x89, 0x50, 0x4E, 0x47 }).StartLoading();
-        for (int i = 0; i < 5; ++i)
-            Engine.Frame(0.02f);
-
-        Engine.LoadLevel(1);
-        Engine.Pause(true);
-        Engine.Quit();
+        string[] clicks = {
+            "init", "login", "get user info", "get", "get app friends", "get", "friends get list", "send request",
+            "get invite list", "friends get list", "invite", "group join", "group is member", "delete app requests",
+            "save photo", "logout"
+        };
+        for (int i = 0; i < clicks.Length; ++i)
+        {
+            Debug.Log("[Example] click: " + clicks[i]);
+            Engine.Click(clicks[i]);
+            frames(2);
+            if (i == 7)
+                printScreen();
+        }
+        printScreen();
     }
 }

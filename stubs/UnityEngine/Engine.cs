@@ -20,8 +20,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame: what native code posted, Start once before a behaviour's first Update,
-        /// then FixedUpdate, Update, the coroutines and LateUpdate of the enabled behaviours on
-        /// active objects.
+        /// then FixedUpdate, Update, the coroutines, LateUpdate and OnGUI of the enabled behaviours
+        /// on active objects.
         /// </summary>
         public static void Frame(float deltaTime)
         {
@@ -47,7 +47,26 @@ namespace UnityEngine
                 if (message == "Update")
                     stepCoroutines();
             }
+            foreach (MonoBehaviour behaviour in behaviours)
+            {
+                if (behaviour.started && isRunning(behaviour))
+                {
+                    GUI.reset();
+                    send(behaviour, "OnGUI", null);
+                }
+            }
+            GUI.endPass();
         }
+
+        /// <summary>
+        /// The texts of the controls drawn in the last GUI pass, in order.
+        /// </summary>
+        public static string[] controls { get { return GUI.lastPass; } }
+
+        /// <summary>
+        /// The next enabled Button, Toggle or SelectionGrid entry with this text acts as clicked.
+        /// </summary>
+        public static void Click(string text) { GUI.click = text; }
 
         /// <summary>
         /// Queues an action for the start of the next frame, as messages from native code arrive.
@@ -311,7 +330,13 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying { get { return true; } }
-        public static string persistentDataPath { get { return Path.Combine(AppContext.BaseDirectory, "PersistentData"); } }
+        /// <summary>
+        /// A folder beside the program, there from the start as on a device.
+        /// </summary>
+        public static string persistentDataPath
+        {
+            get { return Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "PersistentData")).FullName; }
+        }
 
         /// <summary>
         /// The device's language; the host sets it.
@@ -371,7 +396,6 @@ namespace UnityEngine
 
         public static void Save()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(filePath, JsonSerializer.Serialize(values));
         }
     }

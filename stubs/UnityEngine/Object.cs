@@ -308,6 +308,7 @@ namespace UnityEngine
     {
         public float depth;
         public float orthographicSize = 5f;
+        public RenderTexture targetTexture;
 
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
@@ -319,6 +320,11 @@ namespace UnityEngine
             return new Vector3((local.x / halfWidth + 1f) * 0.5f * pixelWidth,
                                (local.y / orthographicSize + 1f) * 0.5f * pixelHeight, local.z);
         }
+
+        /// <summary>
+        /// Draws nothing: the target's pixels stay blank.
+        /// </summary>
+        public void Render() { }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
@@ -407,10 +413,6 @@ namespace UnityEngine
         public TextAsset(string text) { m_Text = text; }
 
         public string text { get { return m_Text; } }
-    }
-
-    public class Texture2D : Object
-    {
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]

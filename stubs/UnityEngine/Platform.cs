@@ -56,7 +56,7 @@ namespace UnityEngine
         public bool isDone { get { return true; } }
         public string error { get { return m_Error; } }
         public string text { get { return m_Bytes == null ? string.Empty : Encoding.UTF8.GetString(m_Bytes); } }
-        public Texture2D texture { get { return m_Bytes == null ? null : new Texture2D(); } }
+        public Texture2D texture { get { return Texture2D.decode(m_Bytes); } }
     }
 
     /// <summary>
