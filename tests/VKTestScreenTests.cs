@@ -76,7 +76,7 @@ public class VKTestScreenTests
     }
 
     [Fact]
-    public void ScreenshotThatCannotBeWrittenIsLoggedAndNotShared()
+    public void ScreenshotThatCannotBeWrittenIsLogged()
     {
         Camera camera = new GameObject("Camera").AddComponent<Camera>();
         using (LogCapture log = new LogCapture())
