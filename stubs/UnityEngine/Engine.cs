@@ -37,23 +37,19 @@ namespace UnityEngine
                     send(behaviour, "Start", null);
                 }
             }
-            foreach (string message in new string[] { "FixedUpdate", "Update", "LateUpdate" })
+            foreach (string message in new string[] { "FixedUpdate", "Update", "LateUpdate", "OnGUI" })
             {
                 foreach (MonoBehaviour behaviour in behaviours)
                 {
                     if (behaviour.started && isRunning(behaviour))
+                    {
+                        if (message == "OnGUI")
+                            GUI.reset();
                         send(behaviour, message, null);
+                    }
                 }
                 if (message == "Update")
                     stepCoroutines();
-            }
-            foreach (MonoBehaviour behaviour in behaviours)
-            {
-                if (behaviour.started && isRunning(behaviour))
-                {
-                    GUI.reset();
-                    send(behaviour, "OnGUI", null);
-                }
             }
             GUI.endPass();
         }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class GUI
     {
-        private static List<string> sDrawn = new List<string>();
+        private static readonly List<string> sDrawn = new List<string>();
         private static string[] sLastPass = new string[0];
         internal static string click;
 
