@@ -53,9 +53,11 @@ namespace UnityVKPluginNS.SimpleJSON
             }
         }
 
+        private static readonly JsonSerializerOptions sQuoteOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
         internal static string quote(string value)
         {
-            return JsonSerializer.Serialize(value, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+            return JsonSerializer.Serialize(value, sQuoteOptions);
         }
     }
 
