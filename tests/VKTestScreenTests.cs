@@ -30,7 +30,7 @@ public class VKTestScreenTests
         go.SetActive(false);
         VKTest screen = go.AddComponent<VKTest>();
         screen.AppID = "5000000";
-        screen.groupID = "77";
+        screen.groupID = "88";
         screen.screenshotCamera = new GameObject("Camera").AddComponent<Camera>();
         go.SetActive(true);
         try
