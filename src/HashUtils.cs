@@ -57,6 +57,7 @@ public static class HashUtils
         MD5CryptoServiceProvider md5Obj = new MD5CryptoServiceProvider();
         byte[] bytesToHash = Encoding.UTF8.GetBytes(inputStr);
         bytesToHash = md5Obj.ComputeHash(bytesToHash);
+        md5Obj.Clear();
 
         for (int counter = 0; counter < bytesToHash.Length; counter++)
         {

@@ -16,6 +16,8 @@ public class SingleSceneBehaviour<T> : MonoBehaviour where T : Component {
 
 	protected void OnDestroy() {
 		clear();
-		s_Instance = null;
+		// Only the instance in use is forgotten; a replaced earlier one leaves it in place.
+		if(s_Instance == this)
+			s_Instance = null;
 	}
 }

@@ -97,6 +97,9 @@ public class Timer: Singleton<Timer> {
 			// The list is sorted by nextCallTime, so the first entry not yet due ends the scan.
 			if(m_CallableObjects[i].nextCallTime>Time.time)
 				break;
+			// A callback removed by an earlier one in this pass is skipped.
+			if(!m_Objects.Contains(m_CallableObjects[i]))
+				continue;
 
 			if(m_CallableObjects[i].Call())
 				Remove(m_CallableObjects[i].callback);
