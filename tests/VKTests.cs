@@ -169,11 +169,17 @@ public class VKTests
         requests.Request("wrong", "groups.join", null, 3);
         frames(2);
         requests.Request(sdk.accessToken.accessToken, "groups.isMember", new Dictionary<string, string> { { "group_id", "77" } }, 4);
+        requests.Request(sdk.accessToken.accessToken, "groups.join", new Dictionary<string, string> { { "group_id", "fans & friends" } }, 5);
+        frames(2);
+        requests.Request(sdk.accessToken.accessToken, "groups.isMember", new Dictionary<string, string> { { "group_id", "fans " } }, 6);
+        requests.Request(sdk.accessToken.accessToken, "groups.isMember", new Dictionary<string, string> { { "group_id", "fans & friends" } }, 7);
         frames(2);
         Assert.Equal("0", answers[1]);
         Assert.Equal("1", answers[2]);
         Assert.Contains("\"error_code\":5", answers[3]);
         Assert.Equal("1", answers[4]);
+        Assert.Equal("0", answers[6]);
+        Assert.Equal("1", answers[7]);
     }
 
     [Fact]

@@ -31,11 +31,11 @@ namespace UnityVKPluginNS {
             StringBuilder paramBuilder = new StringBuilder();
             if(parameters != null) {
                 foreach(var kvp in parameters) {
-                    // Keys and values are appended as given, without URL escaping, so a value
-                    // containing '&', '=' or spaces changes the query.
-                    paramBuilder.Append(kvp.Key);
+                    // Keys and values are URL-escaped, so '&', '=' or spaces in a value stay
+                    // part of that value.
+                    paramBuilder.Append(Uri.EscapeDataString(kvp.Key));
                     paramBuilder.Append('=');
-                    paramBuilder.Append(kvp.Value);
+                    paramBuilder.Append(Uri.EscapeDataString(kvp.Value));
                     paramBuilder.Append('&');
                 }
             }
@@ -78,6 +78,9 @@ namespace UnityVKPluginNS {
                 // Only the message text survives; the error code is always 0 here.
                 VKError error = new VKError(0, null, null, ex.Message);
                 OnApiError.Invoke(requestID, error);
+            }
+            finally {
+                www.Dispose();
             }
         }
     }

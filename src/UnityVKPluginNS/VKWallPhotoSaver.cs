@@ -158,6 +158,7 @@ namespace UnityVKPluginNS
                 Debug.LogError("[VKWallPhotoSaver] StartUploading() www error: " + www.error);
                 ToCompleteState(true);
             }
+            www.Dispose();
         }
 
         private void SavePhotoPost()

@@ -25,7 +25,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         /// <summary>
         /// The in-process servers: each answers the urls it serves and returns true for them.
@@ -57,6 +57,11 @@ namespace UnityEngine
         public string error { get { return m_Error; } }
         public string text { get { return m_Bytes == null ? string.Empty : Encoding.UTF8.GetString(m_Bytes); } }
         public Texture2D texture { get { return Texture2D.decode(m_Bytes); } }
+
+        /// <summary>
+        /// Releases the downloaded data; the request's results are empty afterwards.
+        /// </summary>
+        public void Dispose() { m_Bytes = null; }
     }
 
     /// <summary>

@@ -228,6 +228,7 @@ namespace UnityVKPluginNS.Test {
 			// The texture is assigned even if the download failed; any non-null value switches the
 			// UI to the logged-in sections.
 			mUserAvatar = www.texture;
+			www.Dispose();
 		}
 
 		//-------------------------------------------------------------------------
@@ -298,26 +299,28 @@ namespace UnityVKPluginNS.Test {
 			if(GUILayout.Button("friends get list")) {
 				var parameters = new Dictionary<string, string>();
 				parameters.Add("type", (mGetInviteList) ? "invite" : "request");
-				
-				VKSdk.instance.Request("apps.getFriendsList", parameters, OnFriendsGetList);
+				bool inviteList = mGetInviteList;
+				VKSdk.instance.Request("apps.getFriendsList", parameters, (response, error) => OnFriendsGetList(response, error, inviteList));
 			}
 			GUILayout.EndHorizontal();
 		}
 		
 		//-------------------------------------------------------------------------
-		private void OnFriendsGetList(VKResponse response, VKError error) {
+		private void OnFriendsGetList(VKResponse response, VKError error, bool inviteList) {
 			LogRequestCallback("[OnFriendsGetList]", response, error);
 			// On error only the log entry is written and the stored ID lists are left unchanged.
 			if(response == null) {
 				return;
 			}
 			var jsonItem = response.json["items"].AsArray;
-			// The toggle is read at response time, not at request time, so flipping it while a
-			// request is in flight stores the result into the other list.
-			if(mGetInviteList) {
+			// The list is picked by the toggle as it was when the request was made. The selection
+			// starts over, as the new list may be shorter.
+			if(inviteList) {
 				FillFriendsIDs(ref mInviteFriendsIDs, jsonItem);
+				mSelectedInviteFriendsIndex = 0;
 			} else {
 				FillFriendsIDs(ref mAppFriendsIDs, jsonItem);
+				mSelectedAppFriendIndex = 0;
 			}
 			
 		}
@@ -329,8 +332,7 @@ namespace UnityVKPluginNS.Test {
 				return;
 			}
 			AddMessage(friendsJson.ToString());
-			// A new array replaces the old one; the selected index is not reset and could exceed a
-			// shorter list.
+			// A new array replaces the old one.
 			friendIDs = new string[friendsJson.Count];
 			for (int i = 0; i < friendsJson.Count; i++) {
 				friendIDs[i] = friendsJson[i].Value;
