@@ -89,8 +89,8 @@ public class LocalizationManager : Singleton<LocalizationManager>
     /// </summary>
     public void Clear()
     {
-        // Parsers cached before this call stay in mParsers until the next locale switch.
         mLocData.Clear();
+        mParsers.Clear();
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 
 
 /// <summary>
@@ -172,7 +173,7 @@ public class POParser : IParser
     // возвращает строку, в которой поставлены esc-последовательности для перехода на новую строку
     protected static string encodeEndOfLine(string str)
     {
-        str = str.Replace("\n", "\\n");
+        str = str.Replace("\\", "\\\\").Replace("\n", "\\n");
         // '\r' is dropped, not escaped, so "\r\n" inside a phrase comes back as "\n".
         return str.Replace("\r", string.Empty);
     }
@@ -180,8 +181,8 @@ public class POParser : IParser
     // возвращает строку, в которой заменены скрытые символы конца строки
     protected static string decodeEndOfLine(string str)
     {
-        // Only "\n" is decoded. Other backslash sequences stay as written.
-        return str.Replace("\\n", "\n");
+        // Only "\n" and "\\" are decoded. Other backslash sequences stay as written.
+        return Regex.Replace(str, @"\\([\\n])", m => m.Groups[1].Value == "n" ? "\n" : "\\");
     }
 
     protected void addPhrase(string id, string str)
