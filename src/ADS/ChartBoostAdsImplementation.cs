@@ -20,7 +20,7 @@ namespace ADS {
             _priority = priority;
             // Chartboost may already be initialized; in that case the setup runs at once, and
             // otherwise it runs when didInitialize fires.
-            Chartboost.CreateWithAppId("YOUR_CHARTBOOST_APP_ID", "YOUR_CHARTBOOST_APP_SIGNATURE");
+            Chartboost.CreateWithAppId(ChartBoostConsts.APP_ID, ChartBoostConsts.APP_SIGNATURE);
             if (Chartboost.isInitialized()) {
                 OnInitComplete(true);
             } else {
