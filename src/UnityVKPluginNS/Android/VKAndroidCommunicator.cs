@@ -29,63 +29,49 @@ namespace UnityVKPluginNS.Android
 		protected override void InternalAwake()
 		{
 			// The lookup is by name at runtime, so this must match the Java class exactly.
-			this.mJavaCommunicator = new UnityEngine.AndroidJavaClass("com.gallator.vk.unity.VKUnityCommunicator");
+			mJavaCommunicator = new UnityEngine.AndroidJavaClass(JAVA_CLASS_NAME);
 		}
 
 		protected override void CallNativeInit(string jsonStr)
 		{
-			this.mJavaCommunicator.CallStatic("UnityCall_Init", new object[]
-			{
-				jsonStr
-			});
+			mJavaCommunicator.CallStatic(JAVA_METHOD_NAME_INIT, jsonStr);
 		}
 
 		protected override void CallNativeAuthorize(string jsonStr)
 		{
-			this.mJavaCommunicator.CallStatic("UnityCall_Authorize", new object[]
-			{
-				jsonStr
-			});
+			mJavaCommunicator.CallStatic(JAVA_METHOD_NAME_AUTHORIZE, jsonStr);
 		}
 
 		protected override void CallNativeCallAPI(string jsonStr)
 		{
-			this.mJavaCommunicator.CallStatic("UnityCall_CallAPI", new object[]
-			{
-				jsonStr
-			});
+			mJavaCommunicator.CallStatic(JAVA_METHOD_NAME_CALL_API, jsonStr);
 		}
 
 		protected override void CallNativeForceLogout()
 		{
-			this.mJavaCommunicator.CallStatic("UnityCall_ForceLogout", new object[0]);
+			mJavaCommunicator.CallStatic(JAVA_METHOD_NAME_FORCE_LOGOUT);
 		}
 
 		protected override void CallNativeOpenShareDialog(string jsonStr)
 		{
-			this.mJavaCommunicator.CallStatic("UnityCall_OpenShareDialog", new object[]
-			{
-				jsonStr
-			});
+			mJavaCommunicator.CallStatic(JAVA_METHOD_NAME_OPEN_SHARE_DIALOG, jsonStr);
 		}
 
 		public override bool InstaledFromCatalog
 		{
 			get
 			{
-				bool result;
 				try
 				{
 					// A missing class or method throws here; the error is logged and read as not
 					// installed from the catalog.
-					result = this.mJavaCommunicator.CallStatic<bool>("IsInstaledFromCatalog", new object[0]);
+					return mJavaCommunicator.CallStatic<bool>(JAVA_METHOD_NAME_INSTALED_FROM_CATALOG);
 				}
 				catch (System.Exception exception)
 				{
 					UnityEngine.Debug.LogException(exception);
-					result = false;
+					return false;
 				}
-				return result;
 			}
 		}
     }
