@@ -87,7 +87,7 @@ namespace UnityVKPluginNS {
                 VKResponse response = VKResponse.ParseResponse(jsonObj);
                 // request_id echoes the id passed to Request, which the caller uses to match the
                 // reply.
-                OnApiResponse(jsonObj["request_id"].AsInt, response);
+                OnApiResponse(jsonObj[VKJson.KEY_REQUEST_ID].AsInt, response);
             }
         }
 
@@ -96,7 +96,7 @@ namespace UnityVKPluginNS {
             if (OnApiError != null) {
                 JSONClass jsonObj = JSON.Parse(jsonStr).AsObject;
                 VKError error = VKError.ParseError(jsonObj);
-                OnApiError(jsonObj["request_id"].AsInt, error);
+                OnApiError(jsonObj[VKJson.KEY_REQUEST_ID].AsInt, error);
             }
         }
 
@@ -116,7 +116,7 @@ namespace UnityVKPluginNS {
             if (OnShareDialogResult != null) {
                 JSONNode jsonObj = JSON.Parse(jsonStr);
                 VKShareDialogResult result = VKShareDialogResult.Parse(jsonObj);
-                OnShareDialogResult(jsonObj["request_id"].AsInt, result);
+                OnShareDialogResult(jsonObj[VKJson.KEY_REQUEST_ID].AsInt, result);
             }
         }
 
@@ -135,11 +135,11 @@ namespace UnityVKPluginNS {
             if (authEvent != null) {
                 JSONNode jsonObj = JSON.Parse(jsonStr);
                 // Only the exact string "success" counts. Any other or missing status gives false.
-                bool success = (jsonObj["status"].Value == "success");
+                bool success = (jsonObj[VKJson.KEY_STATUS].Value == VKJson.STATUS_SUCCESS);
                 VKAccessToken token = null;
                 // The token is optional and is parsed independently of status, so a failed reply
                 // can still carry one, and a success can carry none.
-                JSONNode tokenNode = VKJson.GetValueOrNull(jsonObj, "token");
+                JSONNode tokenNode = VKJson.GetValueOrNull(jsonObj, VKJson.KEY_TOKEN);
                 if (tokenNode != null) {
                     token = VKAccessToken.ParseAccessTokenData(tokenNode);
                 }

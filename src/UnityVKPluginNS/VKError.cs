@@ -72,13 +72,13 @@ namespace UnityVKPluginNS
         public static VKError ParseError(JSONClass json)
         {
             VKRequest request = null;
-            var jRequest = json["request"].AsObject;
+            var jRequest = json[VKJson.KEY_REQUEST].AsObject;
             if (jRequest != null)
             {
                 request = VKRequest.ParseRequest(jRequest);
             }
             // GetValueOrNull keeps an absent "json" key as null instead of a placeholder node.
-            return new VKError(json["code"].AsInt, json.GetValueOrNull(VKJson.KEY_JSON), request, json["message"]);
+            return new VKError(json[VKJson.KEY_CODE].AsInt, json.GetValueOrNull(VKJson.KEY_JSON), request, json[VKJson.KEY_MESSAGE]);
         }
     }
 }

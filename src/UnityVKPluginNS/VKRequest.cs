@@ -56,8 +56,8 @@ namespace UnityVKPluginNS
         /// </summary>
         public static VKRequest ParseRequest(JSONClass json)
         {
-            var method = json["method"].Value;
-            var params_ = json["params"].AsObject;
+            var method = json[VKJson.KEY_METHOD].Value;
+            var params_ = json[VKJson.KEY_PARAMS].AsObject;
             Dictionary<string, string> jsonParams = null;
             if (params_ != null)
             {

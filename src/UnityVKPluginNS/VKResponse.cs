@@ -56,7 +56,7 @@ namespace UnityVKPluginNS
         public static VKResponse ParseResponse(JSONClass json)
         {
             VKRequest request = null;
-            var jsonRequest = json["request"].AsObject;
+            var jsonRequest = json[VKJson.KEY_REQUEST].AsObject;
             if (jsonRequest != null)
             {
                 request = VKRequest.ParseRequest(jsonRequest);
