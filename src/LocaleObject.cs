@@ -38,11 +38,9 @@ public class LocaleObject
     {
         get
         {
-            bool check = !StringUtils.IsEmptyOrZero(id) &&
-                         !StringUtils.IsEmptyOrZero(iconName) &&
-                         !language.Equals(SystemLanguage.Unknown);
-
-            return check;
+            return !StringUtils.IsEmptyOrZero(id) &&
+                   !StringUtils.IsEmptyOrZero(iconName) &&
+                   !language.Equals(SystemLanguage.Unknown);
         }
     }
 
@@ -62,11 +60,11 @@ public class LocaleObject
     /// </summary>
     public LocaleObject(JSONNode json)
     {
-        bool isWorked = SetProperties((string)json[ID_KEY],
-            (string)json[SYSTEM_LANGUAGE_KEY],
-            (string)json[ICON_NAME_KEY],
-            (string)json[DISPLAY_NAME_KEY],
-            (string)json[ACTIVE_KEY]);
+        bool isWorked = SetProperties(json[ID_KEY],
+            json[SYSTEM_LANGUAGE_KEY],
+            json[ICON_NAME_KEY],
+            json[DISPLAY_NAME_KEY],
+            json[ACTIVE_KEY]);
 
         if (!isWorked)
         {
@@ -82,14 +80,14 @@ public class LocaleObject
         // Serializing marks the entry as stored, so isNew becomes false.
         isNew = false;
 
-        JSONClass jSon = new JSONClass();
-        jSon.Add(ID_KEY, id);
-        jSon.Add(SYSTEM_LANGUAGE_KEY, language.ToString());
-        jSon.Add(ICON_NAME_KEY, iconName);
-        jSon.Add(DISPLAY_NAME_KEY, displayName);
+        JSONClass json = new JSONClass();
+        json.Add(ID_KEY, id);
+        json.Add(SYSTEM_LANGUAGE_KEY, language.ToString());
+        json.Add(ICON_NAME_KEY, iconName);
+        json.Add(DISPLAY_NAME_KEY, displayName);
         // isActive is written as "True" or "False". bool.TryParse reads both back.
-        jSon.Add(ACTIVE_KEY, isEnabled.ToString());
-        return jSon;
+        json.Add(ACTIVE_KEY, isEnabled.ToString());
+        return json;
     }
 
     public bool SetProperties(string id, string sysLanguage, string iconName, string displayName, string isActive)

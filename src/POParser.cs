@@ -36,7 +36,7 @@ public class POParser : IParser
         {
             // Copies the given dictionary, so later changes to the caller's dictionary do not
             // reach the parser.
-            m_Phrases = new Dictionary<string, string>((value));
+            m_Phrases = new Dictionary<string, string>(value);
         }
     }
 
@@ -120,7 +120,7 @@ public class POParser : IParser
 
                 // читаем ID, который разбит на несколько строк
                 string strPart;
-                bool extracted = extractStr(line, out strPart);
+                extractStr(line, out strPart);
                 // A continuation line with no quoted part adds nothing, because extractStr then
                 // gives an empty string.
                 m_ID += strPart;
@@ -223,7 +223,7 @@ public class POParser : IParser
         }
 
         // проверили, что содержится в дальнейшей строке
-        bool extracted = extractStr(line, out keyValue);
+        extractStr(line, out keyValue);
         // Returns true whenever the key starts the line. keyValue is empty if no quoted value
         // follows.
         return true;

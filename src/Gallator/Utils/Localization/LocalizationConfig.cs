@@ -88,7 +88,7 @@ namespace Gallator.Utils.Localization
         {
             LocaleObject foundData = GetLocaleObject(lang);
 
-            return (foundData != null && foundData.isValid && foundData.isEnabled) ? true : false;
+            return foundData != null && foundData.isValid && foundData.isEnabled;
         }
     }
 }
