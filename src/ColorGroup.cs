@@ -25,12 +25,12 @@ public abstract class ColorGroup<T> where T: Component
     public void UpdateWidgets()
     {
         // сбросим цвет если был неправильный (касается канваса, который применяется родителем)
-        Color? savedTEmpColor = null;
+        Color? savedTintColor = null;
         // Resets to white before rescanning so getColor reads untinted colors. The saved tint is
         // reapplied afterwards.
         if (m_LastTintColor != Color.white)
         {
-            savedTEmpColor = m_LastTintColor;
+            savedTintColor = m_LastTintColor;
             Tint(Color.white);
         }
 
@@ -43,8 +43,8 @@ public abstract class ColorGroup<T> where T: Component
         }
 
         // вернмем назад
-        if (savedTEmpColor != null)
-            Tint(savedTEmpColor.Value);
+        if (savedTintColor != null)
+            Tint(savedTintColor.Value);
     }
 
     public void Tint(Color multColor)

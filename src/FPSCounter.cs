@@ -18,7 +18,7 @@ public class FPSCounter {
     public void Update( float time ) {
         m_SumTime = 0;
         // Shifts history by one, dropping the oldest, and sums the 49 kept times.
-        for ( int i = 49; i > 0; --i ) {
+        for ( int i = FRAME_TO_COUNT - 1; i > 0; --i ) {
             m_FrameTimes[i] = m_FrameTimes[i - 1];
             m_SumTime += m_FrameTimes[i];
         }

@@ -135,22 +135,20 @@ public class FileWriter
 
     public static FileWriter Create(string path)
     {
-        string filePath = path;
-
         // The old file is deleted before creation, and missing parent directories are created.
-        if (File.Exists(filePath))
+        if (File.Exists(path))
         {
-            File.Delete(filePath);
+            File.Delete(path);
         }
 
-        string dir = Path.GetDirectoryName(filePath);
+        string dir = Path.GetDirectoryName(path);
 
         if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
         {
             Directory.CreateDirectory(dir);
         }
 
-        FileStream stream = File.Create(filePath);
+        FileStream stream = File.Create(path);
         byte[] bom = new System.Text.UTF8Encoding(true).GetPreamble();
         stream.Write(bom, 0, bom.Length);
         return new FileWriter(stream);
