@@ -52,11 +52,11 @@ namespace UnityVKPluginNS.Test {
 		//--------------------------------------------------------------------------
 		private void OnGUI() {
 			var originalMatrix = GUI.matrix;
-			// Despite the name, this scales the GUI by 2; the scroll view is sized at half the
-			// screen so that after scaling it fills the screen.
-			var gui3xScaleMatrix = Matrix4x4.Scale(new Vector3(2.0f, 2.0f, 2.0f));
+			// Scales the GUI by 2; the scroll view is sized at half the screen so that after
+			// scaling it fills the screen.
+			var gui2xScaleMatrix = Matrix4x4.Scale(new Vector3(2.0f, 2.0f, 2.0f));
 			
-			GUI.matrix = originalMatrix * gui3xScaleMatrix;
+			GUI.matrix = originalMatrix * gui2xScaleMatrix;
 			mScrollPos = GUILayout.BeginScrollView(mScrollPos, 
 			                                       GUILayout.Width(Screen.width / 2.0f),
 			                                       GUILayout.Height(Screen.height / 2.0f));
