@@ -68,7 +68,7 @@ namespace UnityVKPluginNS {
                     // and turned into an error report instead.
                     OnApiResponse.Invoke(requestID, response);
                 } else {
-                    var jsonError = VKJson.GetValueOrNull(json, VKJson.KEY_ERROR);
+                    var jsonError = VKJson.GetValueOrNull(json, "error");
                     if(jsonError != null) {
                         throw new Exception(jsonError.ToString());
                     }
